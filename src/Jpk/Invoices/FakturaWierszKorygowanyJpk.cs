@@ -1,0 +1,9 @@
+namespace DalraRo.Integracje.Exports.Accounting.Jpk.Invoices
+{
+    /// <summary>
+    /// A line of a corrected invoice, with no fields beyond the base.
+    /// </summary>
+    public class FakturaWierszKorygowanyJpk : FakturaWierszJpkBase
+    {
+    }
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
+using SelroTro.Ogolne.Consts;
+using SelroTro.Ogolne.Integracje.Accounting.Xpertis;
+using DalraRo.Integracje.Exports.Accounting.Xpertis.Formatters;
+using DalraRo.Integracje.Exports.Accounting.Xpertis.Models;
+using DalraRo.Integracje.Exports.Accounting.Xpertis.Repositories;
+
+namespace DalraRo.Integracje.Exports.Accounting.Xpertis.Exporters
+{
+    /// <summary>
+    /// Exports collective corrections as three lists: headers, aggregated entries, and lines
+    /// linking each correction to the corrected invoice.
+    /// </summary>
+    public class XpertisCollectiveInvoiceCorrectionsExporter : XpertisExporterBase, IXpertisExporter
+    {
+        private readonly IXpertisCollectiveInvoiceCorrectionsRepository _xpertisRepository;
+
+        public XpertisCollectiveInvoiceCorrectionsExporter(IXpertisCollectiveInvoiceCorrectionsRepository xpertisRepository)
+        {
+            this._xpertisRepository = xpertisRepository;
+        }
+
+        public XpertisExportType Type => XpertisExportType.KK;
+
+        public XpertisOutput Export(DateTime dateTime)
+        {
+            XpertisCollectiveCorrectionInvoice[] xpertisInvoices = this._xpertisRepository.QueryCollectiveCorrectionInvoices(dateTime);
+            List<XpertisCorrectionInvoiceEntry> invoiceEntries = new List<XpertisCorrectionInvoiceEntry>();
+            foreach (XpertisCollectiveCorrectionInvoice invoice in xpertisInvoices)
+            {
+                // Entries are queried per invoice, so they come out grouped in invoice order.
+                invoiceEntries.AddRange(this._xpertisRepository.QueryAggregatedCollectiveCorrectionInvoiceEntries(invoice.Id));
+            }
+            
+            var output = new XpertisOutput
+            {
+                Headers = xpertisInvoices.Select(this.FormatHeaderLine).ToArray(),
+                Entries = invoiceEntries.Select(this.FormatEntryLine).ToArray(),
+                Corrections = xpertisInvoices.Select(this.FormatCorrectionLine).ToArray()
+            };
+            return output;
+        }
+
+        private string FormatEntryLine(XpertisCorrectionInvoiceEntry invoiceEntry)
+        {
+            var invoiceNumber = XpertisFormatters.FormatDocumentNumber(invoiceEntry.InvoiceNumber);
+            return this.FormatEntryLine(invoiceNumber, invoiceEntry);
+        }
+
+        private string FormatHeaderLine(XpertisCollectiveCorrectionInvoice invoice)
+        {
+            var prefix = this.GetPrefix(invoice);
+            var numerDok = XpertisFormatters.FormatDocumentNumber(invoice.Number);
+
+            // Taken from the stored default-currency net and VAT, not from a rate.
+            var detpoz1 = invoice.DefaultCurrencyGrossWorth;
+
+            // The issue date is used for both dates. The Skonto flag is passed on as stored.
+            return this.FormatHeaderLine(prefix, numerDok, invoice.IssueDate.Date, invoice.IssueDate, detpoz1, invoice.Description, invoice, invoice.Skonto);
+        }
+
+        private string FormatCorrectionLine(XpertisCollectiveCorrectionInvoice invoice)
+        {
+            var prefix = this.GetPrefix(invoice);
+            var numerDok = XpertisFormatters.FormatDocumentNumber(invoice.Number);
+            var oryginalnyNumerDok = XpertisFormatters.FormatDocumentNumber(invoice.CorrectedInvoiceNumber);
+            // Prefix, then number left-aligned to 20, then branch id unpadded, then corrected
+            // invoice number.
+            var line = $"{prefix}{numerDok,-20}{invoice.BranchId}{oryginalnyNumerDok}";
+            return line;
+        }
+
+        private string GetPrefix(XpertisInvoice invoice)
+        {
+            // Contractor gives KEU and Worker gives KWO. Any other type keeps KOR.
+            string prefix = "KOR"; //B2C
+
+            if (invoice.ContractorType == ContractorType.Contractor)
+            {
+                prefix = "KEU";
+            }
+
+            if (invoice.ContractorType == ContractorType.Worker)
+            {
+                prefix = "KWO";
+            }
+
+            return prefix;
+        }
+    }
+}
