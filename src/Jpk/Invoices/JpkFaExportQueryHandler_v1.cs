@@ -22,9 +22,10 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Invoices
     using SelroTro.Ogolne;
     using SelroTro.Ogolne.Extensions;
     using SelroTro.Ogolne.Integracje.Accounting.Jpk;
-    using SelroTro.Ogolne.PBExtensions;
+    using static SelroTro.Ogolne.PBExtensions;
     using SelroTro.Ogolne.Utilities;
 
+    using Consts = SelroTro.Ogolne.Consts;
     using JPK = DalraRo.Integrations.Jpk.Definitions.Xml.JpkFa.JPK;
 
     /// <summary>

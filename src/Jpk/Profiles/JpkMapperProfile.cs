@@ -42,10 +42,10 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Profiles
                 .ForMember(dest => dest.IdFaktury, c => c.MapFrom(src => src.faktura_id))
                 .ForMember(dest => dest.NumerFaktury, c => c.MapFrom(src => src.numer_faktury))
                 .ForMember(dest => dest.StawkaPodatku, c => c.MapFrom(src => src.stawka_podatku))
-                .ForMember(dest => dest.KwotaRabatu, c => c.UseValue(0))
-                .ForMember(dest => dest.Quantity, c => c.ResolveUsing<EntryQuantityResolver>())
-                .ForMember(dest => dest.EntryWorth, c => c.ResolveUsing<EntryWorthResolver>())
-                .ForMember(dest => dest.EntryUnitPrice, c => c.ResolveUsing<EntryUnitPriceResolver>())
+                .ForMember(dest => dest.KwotaRabatu, c => c.MapFrom(src => 0))
+                .ForMember(dest => dest.Quantity, c => c.MapFrom<EntryQuantityResolver>())
+                .ForMember(dest => dest.EntryWorth, c => c.MapFrom<EntryWorthResolver>())
+                .ForMember(dest => dest.EntryUnitPrice, c => c.MapFrom<EntryUnitPriceResolver>())
                 .ForMember(dest => dest.KodGTU, c => c.MapFrom(src => src.kod_gtu));
         }
     }

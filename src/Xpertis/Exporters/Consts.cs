@@ -1,5 +1,3 @@
-using System.Data.SqlClient;
-
 namespace DalraRo.Integracje.Exports.Accounting.Xpertis.Exporters
 {
     public class Consts

@@ -16,9 +16,9 @@ namespace DalraRo.Integracje.Exports.Accounting.Xpertis.Exporters
     /// </summary>
     public class XpertisCorrectionInvoicesExporter : XpertisExporterBase, IXpertisExporter
     {
-        private readonly IXpertisCorrectionInvoicesRepository _xpertisRepository;
+        private readonly IXpertisInvoiceRepository _xpertisRepository;
 
-        public XpertisCorrectionInvoicesExporter(IXpertisCorrectionInvoicesRepository xpertisRepository)
+        public XpertisCorrectionInvoicesExporter(IXpertisInvoiceRepository xpertisRepository)
         {
             this._xpertisRepository = xpertisRepository;
         }

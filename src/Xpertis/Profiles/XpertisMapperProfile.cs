@@ -42,7 +42,7 @@ namespace DalraRo.Integracje.Exports.Accounting.Xpertis.Profiles
             CreateMap<XpertisDokumentPozycjaDto, XpertisInvoiceEntry>()
                 .ForMember(dest => dest.BranchId, c => c.MapFrom(src => src.filia_id))
                 .ForMember(dest => dest.InvoiceNumber, c => c.MapFrom(src => src.numer_faktury))
-                .ForMember(dest => dest.Worth, c => c.ResolveUsing<XpertisInvoiceItemAmountResolver>());
+                .ForMember(dest => dest.Worth, c => c.MapFrom<XpertisInvoiceItemAmountResolver>());
 
             // Receipt headers reuse the invoice header DTO but copy only date, card flag, amounts
             // and branch; number, id and contractor are not mapped.
@@ -60,7 +60,7 @@ namespace DalraRo.Integracje.Exports.Accounting.Xpertis.Profiles
                 .ForMember(dest => dest.IssueDate, c => c.MapFrom(src => src.data_wystawienia))
                 .ForMember(dest => dest.IsCardPayment, c => c.MapFrom(src => src.czy_platnosc_karta.ToBool()))
                 .ForMember(dest => dest.BranchId, c => c.MapFrom(src => src.filia_id))
-                .ForMember(dest => dest.Worth, c => c.ResolveUsing(src =>
+                .ForMember(dest => dest.Worth, c => c.MapFrom(src =>
                 new AmountFromGross()
                 {
                     GrossWorth = src.wartosc_brutto,

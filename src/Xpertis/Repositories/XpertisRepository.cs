@@ -23,5 +23,53 @@ namespace DalraRo.Integracje.Exports.Accounting.Xpertis.Repositories
             _xpertisDtoRepository = xpertisDtoRepository;
             _mapper = mapper;
         }
+
+        public XpertisInvoice[] QueryInvoices(System.DateTime dateTime) =>
+            _mapper.Map<XpertisInvoice[]>(_xpertisDtoRepository.QueryInvoices(dateTime));
+
+        public XpertisInvoiceEntry[] QueryAggregatedInvoiceEntries(int invoiceId) =>
+            _mapper.Map<XpertisInvoiceEntry[]>(_xpertisDtoRepository.QueryAggregatedInvoiceEntries(invoiceId));
+
+        public XpertisCorrectionInvoice[] QueryCorrectionInvoices(System.DateTime dateTime) =>
+            _mapper.Map<XpertisCorrectionInvoice[]>(_xpertisDtoRepository.QueryCorrectionInvoices(dateTime));
+
+        public XpertisCorrectionInvoiceEntry[] QueryAggregatedCorrectionInvoiceEntries(int correctionInvoiceId) =>
+            _mapper.Map<XpertisCorrectionInvoiceEntry[]>(_xpertisDtoRepository.QueryAggregatedCorrectionInvoiceEntries(correctionInvoiceId));
+
+        public XpertisCollectiveCorrectionInvoice[] QueryCollectiveCorrectionInvoices(System.DateTime dateTime) =>
+            _mapper.Map<XpertisCollectiveCorrectionInvoice[]>(_xpertisDtoRepository.QueryCollectiveCorrectionInvoices(dateTime));
+
+        public XpertisCorrectionInvoiceEntry[] QueryAggregatedCollectiveCorrectionInvoiceEntries(int correctionInvoiceId) =>
+            _mapper.Map<XpertisCorrectionInvoiceEntry[]>(_xpertisDtoRepository.QueryAggregatedCollectiveCorrectionInvoiceEntries(correctionInvoiceId));
+
+        public XpertisPurchaseInvoice[] QueryPurchaseInvoices(System.DateTime dateTime) =>
+            _mapper.Map<XpertisPurchaseInvoice[]>(_xpertisDtoRepository.QueryPurchaseInvoices(dateTime));
+
+        public XpertisPurchaseInvoiceEntry[] QueryAggregatedPurchaseInvoiceEntries(int purchaseInvoiceId) =>
+            _mapper.Map<XpertisPurchaseInvoiceEntry[]>(_xpertisDtoRepository.QueryAggregatedPurchaseInvoiceEntries(purchaseInvoiceId));
+
+        public XpertisPurchaseInvoice[] QueryReturnToSupplierInvoices(System.DateTime dateTime) =>
+            _mapper.Map<XpertisPurchaseInvoice[]>(_xpertisDtoRepository.QueryReturnToSupplierInvoices(dateTime));
+
+        public XpertisPurchaseInvoiceEntry[] QueryAggregatedReturnToSupplierInvoiceEntries(int returnInvoiceId) =>
+            _mapper.Map<XpertisPurchaseInvoiceEntry[]>(_xpertisDtoRepository.QueryAggregatedReturnToSupplierInvoiceEntries(returnInvoiceId));
+
+        public XpertisReceipt[] QueryReceipts(System.DateTime dateTime) =>
+            _mapper.Map<XpertisReceipt[]>(_xpertisDtoRepository.QueryReceipts(dateTime));
+
+        public XpertisReceiptEntry[] QueryAggregatedReceiptEntries(System.DateTime dateTime) =>
+            _mapper.Map<XpertisReceiptEntry[]>(_xpertisDtoRepository.QueryAggregatedReceiptEntries(dateTime));
+
+        public XpertisReceipt[] QueryReceiptCorrections(System.DateTime dateTime) =>
+            _mapper.Map<XpertisReceipt[]>(_xpertisDtoRepository.QueryReceiptCorrections(dateTime));
+
+        public XpertisReceiptEntry[] QueryAggregatedReceiptCorrectionEntries(System.DateTime dateTime) =>
+            _mapper.Map<XpertisReceiptEntry[]>(_xpertisDtoRepository.QueryAggregatedReceiptCorrectionEntries(dateTime));
+
+        public XpertisCashRegistryReport[] QueryCashRegistryReports(System.DateTime dateTime) =>
+            _mapper.Map<XpertisCashRegistryReport[]>(_xpertisDtoRepository.QueryCashRegistryReports(dateTime));
+
+        public XpertisCashRegistryReportEntry[] QueryCashRegistryReportEntries(int cashRegistryId) =>
+            _mapper.Map<XpertisCashRegistryReportEntry[]>(_xpertisDtoRepository.QueryCashRegistryReportEntries(cashRegistryId));
     }
 }

@@ -45,6 +45,8 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Depot.Queries
                         IssueDate = g.First().ReleaseDate,
                         Contractor = ExtractContractor(g, mainBranch),
                         Entries = g.Select(_mapper.Map<Entry>).ToArray(),
+                        SaleDocumentNumber = _mapper.Map<Entry>(g.First()).AccountingSaleDocumentNumber,
+                        SaleDocumentDate = g.First().SaleDocumentDate,
                     })
                 .ToArray();
         }

@@ -34,7 +34,7 @@ namespace DalraRo.Integracje.Exports.Accounting.Xpertis.Queries.Handlers
 
         public XpertisOutput Handle(XpertisExportQuery query)
         {
-            // This one repository instance is passed to all seven document exporters below.
+            // This one repository instance is passed to all eight document exporters below.
             var repository = new XpertisRepository(_xpertisDtoRepository, _mapper);
             // The order of this array sets the order of lines in the output: invoices, receipts,
             // purchases, supplier returns, corrections, cash register, and JPK lines last.
@@ -46,6 +46,7 @@ namespace DalraRo.Integracje.Exports.Accounting.Xpertis.Queries.Handlers
                 new XpertisReturnsToSupplierExporter(repository),
                 new XpertisInvoiceCorrectionsExporter(repository),
                 new XpertisReceiptCorrectionsExporter(repository),
+                new XpertisCollectiveInvoiceCorrectionsExporter(repository),
                 new XpertisCashRegistryExporter(repository),
                 new XpertisJpkInvoiceEntriesExporter(new XpertisJpkInvoiceEntryRepository(_jpkInvoiceQueryHandler, _jpkInvoiceRepository))
             });
