@@ -2,6 +2,7 @@ using SelroTro.Ogolne.Integracje.Accounting.Jpk;
 using SelroTro.Ogolne.Pozycje;
 using AutoMapper;
 using DalraRo.Integracje.Exports.Accounting.Jpk.Invoices;
+using DalraRo.Integracje.Exports.Accounting.Jpk.Order;
 using DalraRo.Integracje.Exports.Accounting.Jpk.Queries.Queries;
 using DalraRo.Integrations.Jpk.Definitions.Dto;
 
@@ -34,6 +35,9 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Profiles
                 .ForMember(x => x.KodSprzedazy, c => c.MapFrom(src => src.KodSprzedazy))
                 .ConstructUsing(x => new FakturaJpk(null, null));
             
+            // Orders match by name; the buyer is taken over as it stands.
+            CreateMap<ZamowienieDto, ZamowienieJpk>();
+
             // Line items come from source members with snake_case names, so each one is mapped
             // explicitly. The discount is always exported as 0.
             CreateMap<FakturaWierszDto, FakturaWierszJpk>()
