@@ -20,9 +20,12 @@ namespace DalraRo.Integrations.Jpk.Definitions.Mappings
         public static IDictionary<string, Xml.JpkFa2.TKodUS> KodyUrzedowSkarbowych { get; } = KodyUrzedow.Build<Xml.JpkFa2.TKodUS>();
     }
 
+    /// <summary>
+    /// JPK_FA (3) uses the same code list as UrzedySkarbowe.
+    /// </summary>
     public static class UrzedySkarbowe_v3
     {
-        public static IDictionary<string, Xml.TKodUS> KodyUrzedowSkarbowych { get; } = KodyUrzedow.Build<Xml.TKodUS>();
+        public static IDictionary<string, Xml.TKodUS> KodyUrzedowSkarbowych => UrzedySkarbowe.KodyUrzedowSkarbowych;
     }
 
     public static class UrzedySkarbowe_v4
