@@ -28,9 +28,12 @@ namespace DalraRo.Integrations.Jpk.Definitions.Mappings
         public static IDictionary<string, Xml.TKodUS> KodyUrzedowSkarbowych => UrzedySkarbowe.KodyUrzedowSkarbowych;
     }
 
+    /// <summary>
+    /// JPK_FA (4) uses the same code list as UrzedySkarbowe.
+    /// </summary>
     public static class UrzedySkarbowe_v4
     {
-        public static IDictionary<string, Xml.JpkFa4.TKodUS> KodyUrzedowSkarbowych { get; } = KodyUrzedow.Build<Xml.JpkFa4.TKodUS>();
+        public static IDictionary<string, Xml.TKodUS> KodyUrzedowSkarbowych => UrzedySkarbowe.KodyUrzedowSkarbowych;
     }
 
     internal static class KodyUrzedow

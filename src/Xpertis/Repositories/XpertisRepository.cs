@@ -1,3 +1,4 @@
+using System;
 using AutoMapper;
 using DalraRo.Integracje.Exports.Accounting.Xpertis.Models;
 using SelroTro.Ogolne.Integracje.Accounting.Xpertis;
@@ -24,49 +25,49 @@ namespace DalraRo.Integracje.Exports.Accounting.Xpertis.Repositories
             _mapper = mapper;
         }
 
-        public XpertisInvoice[] QueryInvoices(System.DateTime dateTime) =>
+        public XpertisInvoice[] QueryInvoices(DateTime dateTime) =>
             _mapper.Map<XpertisInvoice[]>(_xpertisDtoRepository.QueryInvoices(dateTime));
 
         public XpertisInvoiceEntry[] QueryAggregatedInvoiceEntries(int invoiceId) =>
             _mapper.Map<XpertisInvoiceEntry[]>(_xpertisDtoRepository.QueryAggregatedInvoiceEntries(invoiceId));
 
-        public XpertisCorrectionInvoice[] QueryCorrectionInvoices(System.DateTime dateTime) =>
+        public XpertisCorrectionInvoice[] QueryCorrectionInvoices(DateTime dateTime) =>
             _mapper.Map<XpertisCorrectionInvoice[]>(_xpertisDtoRepository.QueryCorrectionInvoices(dateTime));
 
         public XpertisCorrectionInvoiceEntry[] QueryAggregatedCorrectionInvoiceEntries(int correctionInvoiceId) =>
             _mapper.Map<XpertisCorrectionInvoiceEntry[]>(_xpertisDtoRepository.QueryAggregatedCorrectionInvoiceEntries(correctionInvoiceId));
 
-        public XpertisCollectiveCorrectionInvoice[] QueryCollectiveCorrectionInvoices(System.DateTime dateTime) =>
+        public XpertisCollectiveCorrectionInvoice[] QueryCollectiveCorrectionInvoices(DateTime dateTime) =>
             _mapper.Map<XpertisCollectiveCorrectionInvoice[]>(_xpertisDtoRepository.QueryCollectiveCorrectionInvoices(dateTime));
 
         public XpertisCorrectionInvoiceEntry[] QueryAggregatedCollectiveCorrectionInvoiceEntries(int correctionInvoiceId) =>
             _mapper.Map<XpertisCorrectionInvoiceEntry[]>(_xpertisDtoRepository.QueryAggregatedCollectiveCorrectionInvoiceEntries(correctionInvoiceId));
 
-        public XpertisPurchaseInvoice[] QueryPurchaseInvoices(System.DateTime dateTime) =>
+        public XpertisPurchaseInvoice[] QueryPurchaseInvoices(DateTime dateTime) =>
             _mapper.Map<XpertisPurchaseInvoice[]>(_xpertisDtoRepository.QueryPurchaseInvoices(dateTime));
 
         public XpertisPurchaseInvoiceEntry[] QueryAggregatedPurchaseInvoiceEntries(int purchaseInvoiceId) =>
             _mapper.Map<XpertisPurchaseInvoiceEntry[]>(_xpertisDtoRepository.QueryAggregatedPurchaseInvoiceEntries(purchaseInvoiceId));
 
-        public XpertisPurchaseInvoice[] QueryReturnToSupplierInvoices(System.DateTime dateTime) =>
+        public XpertisPurchaseInvoice[] QueryReturnToSupplierInvoices(DateTime dateTime) =>
             _mapper.Map<XpertisPurchaseInvoice[]>(_xpertisDtoRepository.QueryReturnToSupplierInvoices(dateTime));
 
         public XpertisPurchaseInvoiceEntry[] QueryAggregatedReturnToSupplierInvoiceEntries(int returnInvoiceId) =>
             _mapper.Map<XpertisPurchaseInvoiceEntry[]>(_xpertisDtoRepository.QueryAggregatedReturnToSupplierInvoiceEntries(returnInvoiceId));
 
-        public XpertisReceipt[] QueryReceipts(System.DateTime dateTime) =>
+        public XpertisReceipt[] QueryReceipts(DateTime dateTime) =>
             _mapper.Map<XpertisReceipt[]>(_xpertisDtoRepository.QueryReceipts(dateTime));
 
-        public XpertisReceiptEntry[] QueryAggregatedReceiptEntries(System.DateTime dateTime) =>
+        public XpertisReceiptEntry[] QueryAggregatedReceiptEntries(DateTime dateTime) =>
             _mapper.Map<XpertisReceiptEntry[]>(_xpertisDtoRepository.QueryAggregatedReceiptEntries(dateTime));
 
-        public XpertisReceipt[] QueryReceiptCorrections(System.DateTime dateTime) =>
+        public XpertisReceipt[] QueryReceiptCorrections(DateTime dateTime) =>
             _mapper.Map<XpertisReceipt[]>(_xpertisDtoRepository.QueryReceiptCorrections(dateTime));
 
-        public XpertisReceiptEntry[] QueryAggregatedReceiptCorrectionEntries(System.DateTime dateTime) =>
+        public XpertisReceiptEntry[] QueryAggregatedReceiptCorrectionEntries(DateTime dateTime) =>
             _mapper.Map<XpertisReceiptEntry[]>(_xpertisDtoRepository.QueryAggregatedReceiptCorrectionEntries(dateTime));
 
-        public XpertisCashRegistryReport[] QueryCashRegistryReports(System.DateTime dateTime) =>
+        public XpertisCashRegistryReport[] QueryCashRegistryReports(DateTime dateTime) =>
             _mapper.Map<XpertisCashRegistryReport[]>(_xpertisDtoRepository.QueryCashRegistryReports(dateTime));
 
         public XpertisCashRegistryReportEntry[] QueryCashRegistryReportEntries(int cashRegistryId) =>
