@@ -45,7 +45,8 @@ namespace DalraRo.Integracje.Exports.Accounting.Tests
                 .Row(1, 1m, 20m, 0m, "0%")
                 .Row(1, 1m, 15m, 0m, "zw")
                 .Invoice(2, "FK 1/03/2024")
-                .Row(2, 2m, 80m, 23m, "23%", correctedQuantity: 2m, correctedPrice: 100m);
+                .Row(2, 2m, 80m, 23m, "23%", correctedQuantity: 2m, correctedPrice: 100m)
+                .Row(2, 1m, 10m, 0m, "0%", correctedQuantity: 1m, correctedPrice: 20m);
             var correction = invoices.Headers[1];
             correction.NrFaKorygowanej = "FA 1/03/2024";
             correction.DataWystawieniaFaKorygowanej = "2024-03-04";
@@ -64,39 +65,44 @@ namespace DalraRo.Integracje.Exports.Accounting.Tests
             Assert.Equal(new[] { 180m, 41.40m, 30m, 2.40m, 0m, 0m, 20m, 15m, 288.80m }, totals.Select(faktury[0].Amount));
             Assert.Equal("VAT", (string)faktury[0].Element("RodzajFaktury"));
             Assert.Null(faktury[0].Element("PrzyczynaKorekty"));
-            Assert.Equal(new[] { -40m, -9.20m, 0m, 0m, 0m, 0m, 0m, 0m, -49.20m }, totals.Select(faktury[1].Amount));
-            Assert.Null(faktury[1].Element("P_13_6"));
+            Assert.Equal(new[] { -40m, -9.20m, 0m, 0m, 0m, 0m, -10m, 0m, -59.20m }, totals.Select(faktury[1].Amount));
+            Assert.Null(faktury[1].Element("P_13_7"));
+            Assert.Equal(version <= 2 ? "Prosta 1/2 00-838 Warszawa" : "Prosta 1/2 00-838", (string)faktury[0].Element("P_3D"));
             Assert.Equal("KOREKTA", (string)faktury[1].Element("RodzajFaktury"));
             Assert.Equal("Cena obnizka", (string)faktury[1].Element("PrzyczynaKorekty"));
             Assert.Equal("marzec 2024", (string)faktury[1].Element("OkresFaKorygowanej"));
             Assert.Equal("FA 1/03/2024", (string)faktury[1].Element("NrFaKorygowanej"));
             Assert.Equal("2", (string)jpk.Element("FakturaCtrl").Element("LiczbaFaktur"));
-            Assert.Equal(239.60m, jpk.Element("FakturaCtrl").Amount("WartoscFaktur"));
+            Assert.Equal(229.60m, jpk.Element("FakturaCtrl").Amount("WartoscFaktur"));
             var wiersze = jpk.Elements("FakturaWiersz").ToArray();
-            Assert.Equal(new[] { "23", "8", "0", "zw", "23" }, wiersze.Select(w => (string)w.Element("P_12")));
+            Assert.Equal(new[] { "23", "8", "0", "zw", "23", "0" }, wiersze.Select(w => (string)w.Element("P_12")));
             Assert.Equal(new[] { 90m, 110.70m, 180m, 221.40m }, new[] { "P_9A", "P_9B", "P_11", "P_11A" }.Select(wiersze[0].Amount));
-            Assert.Equal("5", (string)jpk.Element("FakturaWierszCtrl").Element("LiczbaWierszyFaktur"));
-            Assert.Equal(405m, jpk.Element("FakturaWierszCtrl").Amount("WartoscWierszyFaktur"));
+            Assert.Equal("6", (string)jpk.Element("FakturaWierszCtrl").Element("LiczbaWierszyFaktur"));
+            Assert.Equal(415m, jpk.Element("FakturaWierszCtrl").Amount("WartoscWierszyFaktur"));
             Assert.Equal(version <= 2 ? 0.23m : 0m, (decimal?)jpk.Element("StawkiPodatku")?.Element("Stawka1") ?? 0m);
         }
 
         [Theory]
-        [InlineData(1, "P")]
-        [InlineData(2, "K")]
-        [InlineData(3, "U")]
-        [InlineData(4, "I")]
-        public void Buyer_kind_decides_between_the_country_prefix_and_the_nip(int version, string prefixedKind)
+        [InlineData(1, "F", "DE", "1234563218")]
+        [InlineData(1, "P", null, null)]
+        [InlineData(2, "K", "DE", "1234563218")]
+        [InlineData(2, "F", null, null)]
+        [InlineData(3, "U", "DE", null)]
+        [InlineData(3, "F", null, "1234563218")]
+        [InlineData(4, "I", "DE", null)]
+        [InlineData(4, "F", null, "1234563218")]
+        public void Buyer_kind_decides_on_the_country_prefix_and_the_nip(int version, string kind, string prefix, string nip)
         {
             var invoices = new InvoiceRepository()
-                .Invoice(1, "FA 1/03/2024", prefixedKind, "DE 123-456-32-18").Row(1, 1m, 10m, 23m, "23%")
-                .Invoice(2, "FA 2/03/2024", "F", "DE 123-456-32-18").Row(2, 1m, 10m, 23m, "23%");
+                .Invoice(1, "FA 1/03/2024", kind, "DE 123-456-32-18").Row(1, 1m, 10m, 23m, "23%")
+                .Invoice(2, "FA 2/03/2024", kind, "123-456-32-18").Row(2, 1m, 10m, 23m, "23%");
 
             var faktury = Caller.Xml(Export(version, invoices)).Root.Elements("Faktura").ToArray();
 
-            Assert.Equal("DE", (string)faktury[0].Element("P_5A"));
-            Assert.Null(faktury[0].Element("P_5B"));
+            Assert.Equal(prefix, (string)faktury[0].Element("P_5A"));
+            Assert.Equal(nip, (string)faktury[0].Element("P_5B"));
             Assert.Null(faktury[1].Element("P_5A"));
-            Assert.Equal("1234563218", (string)faktury[1].Element("P_5B"));
+            Assert.Equal(nip, (string)faktury[1].Element("P_5B"));
         }
 
         [Theory]

@@ -63,7 +63,7 @@ namespace DalraRo.Integracje.Exports.Accounting.Tests
             };
             var issues = new DepotDocumentRepository
             {
-                Documents = new[] { new DepotDocumentDto { Number = "RW 1", IssueDate = Day, InvoiceDate = Day, NetWorth = 12.34m } },
+                Documents = new[] { new DepotDocumentDto { Number = "RW 1", IssueDate = Day, NetWorth = 12.34m } },
                 Entries = new[] { Entry("RW 1", 2m, 6.17m, 1m) }
             };
 
@@ -86,6 +86,7 @@ namespace DalraRo.Integracje.Exports.Accounting.Tests
             Assert.Equal(("4", 58m), (jpk.WZ.WZCtrl.LiczbaWZ, jpk.WZ.WZCtrl.SumaWZ));
             Assert.Equal(("RW 1", 12.34m), (jpk.RW.RWWiersz[0].Numer2RW, jpk.RW.RWWiersz[0].WartoscPozycjiRW));
             Assert.Equal(("1", 12.34m), (jpk.RW.RWCtrl.LiczbaRW, jpk.RW.RWCtrl.SumaRW));
+            Assert.Equal(Day, jpk.RW.RWWartosc[0].DataRW);
             var xml = Caller.Xml(jpk).Root;
             Assert.Equal("PA 5", (string)xml.Element("WZ").Element("WZWartosc").Element("NumerFaWZ"));
             Assert.Equal("PL", (string)xml.Descendants("KodKraju").Single());

@@ -144,7 +144,7 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Invoices
                 // country code such as DE in "DE-123" is still seen.
                 var podmiotKrajowy = ExtractCountryCodePrefixFromNip(f.Nabywca.NIP);
                 var nipPodmiotu = f.Nabywca.NIP.NormalizeNip();
-                // Only a non-domestic buyer whose normalised NIP passes the ten-digit pattern gets
+                // Only a domestic buyer whose normalised NIP passes the ten-digit pattern gets
                 // P_5B; every other buyer has it omitted.
                 var exportNip = ShouldExportNip(f.Nabywca, nipPodmiotu);
                 return new JPKFaktura
@@ -171,9 +171,9 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Invoices
                     P_13_3 = f.StawkaObnizonaDruga_SumaNetto,
                     P_14_3 = f.StawkaObnizonaDruga_KwotaPodatku,
                     P_13_6 = f.StawkaZero_SumaNetto,
-                    P_13_6Specified = f.StawkaZero_SumaNetto > decimal.Zero,
+                    P_13_6Specified = f.StawkaZero_SumaNetto != decimal.Zero,
                     P_13_7 = f.SprzedazZwolniona_Suma,
-                    P_13_7Specified = f.SprzedazZwolniona_Suma > decimal.Zero,
+                    P_13_7Specified = f.SprzedazZwolniona_Suma != decimal.Zero,
                     P_15 = f.KwotaNaleznosciOgolem,
                     P_16 = f.MetodaKasowa,
                     P_17 = f.Samofakturowanie,
@@ -208,7 +208,7 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Invoices
 
         private bool ShouldExportNip(DanePodmiotuDto nabywca, string normalizedNip)
         {
-            return !ContractorType.Krajowy.EqualsString(nabywca.KontrahentRodzaj) && _nipRegex.IsMatch(normalizedNip);
+            return ContractorType.Krajowy.EqualsString(nabywca.KontrahentRodzaj) && _nipRegex.IsMatch(normalizedNip);
         }
 
         private JPKFakturaCtrl UzupelnijSumyKontrolneFaktury(FakturaJpk[] daneFaktur)
@@ -271,6 +271,8 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Invoices
         {
             return new StringBuilder()
                 .Append($"{podatnik.AdresPodmiotu.Ulica}")
+                .Append($"{(string.IsNullOrEmpty(podatnik.AdresPodmiotu.NrDomu) ? "" : $" {podatnik.AdresPodmiotu.NrDomu}")}")
+                .Append($"{(string.IsNullOrEmpty(podatnik.AdresPodmiotu.NrLokalu) ? "" : $"/{podatnik.AdresPodmiotu.NrLokalu}")}")
                 .Append($"{(string.IsNullOrEmpty(podatnik.AdresPodmiotu.KodPocztowy) ? "" : $" {podatnik.AdresPodmiotu.KodPocztowy}")}")
                 .Append($"{(string.IsNullOrEmpty(podatnik.AdresPodmiotu.Poczta) ? "" : $" {podatnik.AdresPodmiotu.Poczta}")}")
                 .ToString();

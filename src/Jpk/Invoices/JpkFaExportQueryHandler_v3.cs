@@ -186,9 +186,9 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Invoices
 					P_13_3 = f.StawkaObnizonaDruga_SumaNetto,
 					P_14_3 = f.StawkaObnizonaDruga_KwotaPodatku,
 					P_13_6 = f.StawkaZero_SumaNetto,
-					P_13_6Specified = f.StawkaZero_SumaNetto > 0,
+					P_13_6Specified = f.StawkaZero_SumaNetto != 0,
 					P_13_7 = f.SprzedazZwolniona_Suma,
-					P_13_7Specified = f.SprzedazZwolniona_Suma > 0,
+					P_13_7Specified = f.SprzedazZwolniona_Suma != 0,
 					P_15 = f.KwotaNaleznosciOgolem,
 					P_16 = f.MetodaKasowa,
 					P_17 = f.Samofakturowanie,
@@ -315,6 +315,8 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Invoices
 		{
 			return new StringBuilder()
 				.Append(podatnik.AdresPodmiotu.Ulica)
+				.Append(string.IsNullOrEmpty(podatnik.AdresPodmiotu.NrDomu) ? "" : " " + podatnik.AdresPodmiotu.NrDomu)
+				.Append(string.IsNullOrEmpty(podatnik.AdresPodmiotu.NrLokalu) ? "" : "/" + podatnik.AdresPodmiotu.NrLokalu)
 				.Append(string.IsNullOrEmpty(podatnik.AdresPodmiotu.KodPocztowy) ? "" : " " + podatnik.AdresPodmiotu.KodPocztowy)
 				.ToString();
 		}

@@ -135,7 +135,7 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Invoices
             {
                 // The prefix comes from the raw NIP before normalisation, so "DE 123..." still
                 // yields DE; it is written to P_5A but only flagged as present for institution
-                // contractors.
+                // contractors whose NIP carries a prefix.
                 var nabywcaKodPrefix = ExtractCountryCodePrefixFromNip(f.Nabywca.NIP);
                 var nipPodmiotu = NipNormalizeUtility.NormalizeNip(f.Nabywca.NIP);
                 // Institutions never get P_5B; other buyers get it only when the normalised NIP
@@ -156,7 +156,7 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Invoices
                     P_3D = GetAdresPodatnika(podatnik),
                     P_4A = TKodyKrajowUE.PL,
                     P_4B = podatnik.IdentyfikatorPodmiotu.Item,
-                    P_5ASpecified = ShouldExportCountryPrefix(f),
+                    P_5ASpecified = ShouldExportCountryPrefix(f, nabywcaKodPrefix),
                     P_5A = nabywcaKodPrefix,
                     P_5B = isNipValid ? nipPodmiotu : null,
                     P_6 = f.DataWystawienia,
@@ -168,9 +168,9 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Invoices
                     P_13_3 = f.StawkaObnizonaDruga_SumaNetto,
                     P_14_3 = f.StawkaObnizonaDruga_KwotaPodatku,
                     P_13_6 = f.StawkaZero_SumaNetto,
-                    P_13_6Specified = f.StawkaZero_SumaNetto > 0,
+                    P_13_6Specified = f.StawkaZero_SumaNetto != 0,
                     P_13_7 = f.SprzedazZwolniona_Suma,
-                    P_13_7Specified = f.SprzedazZwolniona_Suma > 0,
+                    P_13_7Specified = f.SprzedazZwolniona_Suma != 0,
                     P_15 = f.KwotaNaleznosciOgolem,
                     P_16 = f.MetodaKasowa,
                     P_17 = f.Samofakturowanie,
@@ -196,10 +196,11 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Invoices
             return result;
         }
 
-        private static bool ShouldExportCountryPrefix(FakturaJpk f)
+        private static bool ShouldExportCountryPrefix(FakturaJpk f, TKodyKrajowUE countryPrefix)
         {
-            // Institutions are the only buyers whose country prefix is marked as present.
-            return ContractorType.Instytucja.EqualsString(f.Nabywca.KontrahentRodzaj);
+            // Institutions are the only buyers whose country prefix is marked as present, and only
+            // when their NIP carries one (the enum default means none was found).
+            return ContractorType.Instytucja.EqualsString(f.Nabywca.KontrahentRodzaj) && countryPrefix != default(TKodyKrajowUE);
         }
 
         private bool ShouldExportNip(Integrations.Jpk.Definitions.Dto.DanePodmiotuDto nabywca, string normalizedNip)
@@ -275,11 +276,13 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Invoices
 
         private static string GetAdresPodatnika(JPKPodmiot1 podatnik)
         {
-            // Only street and postcode of the taxpayer are joined; town and country are not part
-            // of this text.
+            // Only street, house and flat number and postcode of the taxpayer are joined; town and
+            // country are not part of this text.
             return
                 new StringBuilder()
                 .Append(JPKPodmiot1Extended.GetStreet(podatnik))
+                .Append(string.IsNullOrEmpty(JPKPodmiot1Extended.GetHouseNumber(podatnik)) ? "" : " " + JPKPodmiot1Extended.GetHouseNumber(podatnik))
+                .Append(string.IsNullOrEmpty(JPKPodmiot1Extended.GetFlatNumber(podatnik)) ? "" : "/" + JPKPodmiot1Extended.GetFlatNumber(podatnik))
                 .Append(string.IsNullOrEmpty(JPKPodmiot1Extended.GetPostCode(podatnik)) ? "" : " " + JPKPodmiot1Extended.GetPostCode(podatnik))
                 .ToString();
         }

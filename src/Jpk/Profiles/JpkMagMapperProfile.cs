@@ -110,7 +110,7 @@ namespace DalraRo.Integracje.Exports.Accounting.Jpk.Profiles
             this.CreateMap<DepotDocumentDto, JPKRWRWWartosc>()
                 .ForMember(dest => dest.NumerRW, cfg => cfg.MapFrom(src => src.Number))
                 .ForMember(dest => dest.DataWydaniaRW, cfg => cfg.MapFrom(src => src.IssueDate))
-                .ForMember(dest => dest.DataRW, cfg => cfg.MapFrom(src => src.InvoiceDate))
+                .ForMember(dest => dest.DataRW, cfg => cfg.MapFrom(src => src.IssueDate))
                 .ForMember(dest => dest.WartoscRW, cfg => cfg.MapFrom(src => src.NetWorth));
 
             // Map DepotDocumentEntryDto to JPKRWRWWiersz

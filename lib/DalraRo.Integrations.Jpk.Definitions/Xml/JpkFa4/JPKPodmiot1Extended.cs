@@ -11,6 +11,16 @@ namespace DalraRo.Integrations.Jpk.Definitions.Xml.JpkFa4.JPK4_ExtentedClasses
             return (podmiot.Item as TAdresPolski1)?.Ulica;
         }
 
+        public static string GetHouseNumber(JPKPodmiot1 podmiot)
+        {
+            return (podmiot.Item as TAdresPolski1)?.NrDomu;
+        }
+
+        public static string GetFlatNumber(JPKPodmiot1 podmiot)
+        {
+            return (podmiot.Item as TAdresPolski1)?.NrLokalu;
+        }
+
         public static string GetPostCode(JPKPodmiot1 podmiot)
         {
             return (podmiot.Item as TAdresPolski1)?.KodPocztowy;
